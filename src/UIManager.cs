@@ -42,6 +42,7 @@ public class UIManager : MonoBehaviour {
         GameOverContainer.SetActive(false);
 
         PlayButton.onClick.AddListener(OnPlay);
+        HomeButton.onClick.AddListener(ShowMainMenu);
     }
 
 
