@@ -10,7 +10,7 @@ namespace UnityEngine {
     public class Object {
         /// <summary>The first component of type T on an active object, in creation order.</summary>
         public static T FindObjectOfType<T>() where T : Object {
-            return GameObject.all.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return GameObject.ActiveComponents<T>().FirstOrDefault();
         }
 
         /// <summary>Runs OnDestroy and removes the component, or the object with its children.</summary>
@@ -61,6 +61,9 @@ namespace UnityEngine {
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+
+        /// <summary>The components of type T on active objects, in creation order.</summary>
+        internal static IEnumerable<T> ActiveComponents<T>() => all.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>();
 
         /// <summary>Awake runs at once, or after the scene's builder has finished.</summary>
         public T AddComponent<T>() where T : Component, new() {
@@ -266,8 +269,7 @@ namespace UnityEngine {
 
         /// <summary>Calls OnTriggerEnter on both objects when two enabled sphere colliders begin to overlap.</summary>
         private static void Triggers() {
-            SphereCollider[] colliders = GameObject.all.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-                .OfType<SphereCollider>().Where(c => c.enabled).ToArray();
+            SphereCollider[] colliders = GameObject.ActiveComponents<SphereCollider>().Where(c => c.enabled).ToArray();
             HashSet<(SphereCollider, SphereCollider)> overlapping = new HashSet<(SphereCollider, SphereCollider)>();
             for (int i = 0; i < colliders.Length; i++) {
                 for (int j = i + 1; j < colliders.Length; j++) {
