@@ -30,6 +30,8 @@ public class FrameworkTests {
         store.SetLong("coins", 5000000000L);
         store.SetString("name", "Ada");
         store.SetInt(7, 49);
+        store.SetInt("level", 3);
+        store.SetString("level", "high");
         store.PersistData();
 
         PlayerPrefs.path = path;
@@ -37,7 +39,8 @@ public class FrameworkTests {
         Assert.Equal(3, reopened["lives", null]);
         Assert.Equal(1.5f, reopened["speed", null]);
         Assert.Equal(true, reopened["sound", null]);
-        Assert.Equal(5000000000L, reopened.GetLong("coins", 0));
+        Assert.Equal(5000000000L, reopened["coins", null]);
+        Assert.Equal("high", reopened["level", null]);
         Assert.Equal("Ada", reopened["name", null]);
         Assert.Equal(49, reopened[7, null]);
         Assert.Contains(7, reopened.GetKeys());
@@ -53,10 +56,14 @@ public class FrameworkTests {
         plain.SetInt("level", 9);
 
         Assert.Equal("4", PlayerPrefs.GetString("s_level"));
-        Assert.Equal(4, strings.GetInt("level", 0));
-        Assert.True(strings.GetBool("sound", false));
+        Assert.Equal(4, strings["level", null]);
+        Assert.Equal(true, strings["sound", null]);
         Assert.Equal(9, PlayerPrefs.GetInt("p_level"));
         Assert.Equal(9, plain.GetInt("level", 0));
+
+        plain.DeleteAll();
+        Assert.False(plain.HasKey("level"));
+        Assert.Equal(4, strings.GetInt("level", 0));
     }
 
     [Fact]
@@ -69,11 +76,14 @@ public class FrameworkTests {
         store["id"] = id;
         store.SetInt("lives", 3);
         store.Remove("lives");
+        store.SetInt(7, 49);
+        store.Remove(7);
 
         Assert.Equal(id, store["id", null]);
         Assert.False(store.HasKey("lives"));
         Assert.Equal(-1, store.GetInt("lives", -1));
         Assert.DoesNotContain("lives", store.GetKeys());
+        Assert.DoesNotContain(7, store.GetKeys());
         Assert.Equal(new object[] { 3 }, heard);
     }
 

@@ -194,6 +194,10 @@ namespace BrataRen.Framework.Services.Database
             }
 
             if (!keys[dataType].Contains(keyStr)) {
+                // A key sits in one type's index only, so a new type takes it out of the old one.
+                foreach (List<string> l in keys.Values) {
+                    l.Remove(keyStr);
+                }
                 keys[dataType].Add(keyStr);
                 // The lookup table uses the plain text, because that is the form the readers and
                 // HasKey build.
@@ -294,9 +298,9 @@ namespace BrataRen.Framework.Services.Database
 
         public void SetFloat(object key, float valueToSet, bool flush = false) {
             if (_onlyUseStrings) {
-                // In string-only mode the value goes into the string index and is written as text,
-                // so the matching getter has to parse it back.
-                AddKey(typeof(string), key);
+                // In string-only mode the value keeps its type's index but is written as text, so
+                // the matching getter has to parse it back.
+                AddKey(typeof(float), key);
                 PlayerPrefs.SetString(_prefix + SerializeObject(key), SerializeObject(valueToSet));
             }
             else {
@@ -314,15 +318,23 @@ namespace BrataRen.Framework.Services.Database
         }
 
         /// <summary>
-        /// Longs are always stored as strings, because PlayerPrefs has no long type.
+        /// Longs are always stored as strings, because PlayerPrefs has no long type, and indexed as
+        /// longs.
         /// </summary>
         public void SetLong(object key, long valueToSet, bool flush = false) {
-            SetString(key, SerializeObject(valueToSet), flush);
+            AddKey(typeof(long), key);
+            PlayerPrefs.SetString(_prefix + SerializeObject(key), SerializeObject(valueToSet));
+
+            this.FireListeners(key, valueToSet);
+
+            if (flush) {
+                PersistData();
+            }
         }
 
         public void SetInt(object key, int valueToSet, bool flush = false) {
             if (_onlyUseStrings) {
-                AddKey(typeof(string), key);
+                AddKey(typeof(int), key);
                 PlayerPrefs.SetString(_prefix + SerializeObject(key), SerializeObject(valueToSet));
             }
             else {
@@ -350,7 +362,7 @@ namespace BrataRen.Framework.Services.Database
 
         public void SetBool(object key, bool valueToSet, bool flush = false) {
             if (_onlyUseStrings) {
-                AddKey(typeof(string), key);
+                AddKey(typeof(bool), key);
                 PlayerPrefs.SetString(_prefix + SerializeObject(key), SerializeObject(valueToSet));
             }
             else {
@@ -367,14 +379,14 @@ namespace BrataRen.Framework.Services.Database
         }
 
         public void Remove(object key) {
-            // The lists are compared against the plain key text, so encoded keys that carry a type
-            // suffix stay in the index.
+            // The lists hold string keys as plain text and other keys with their type suffix.
             List<List<string>> allKeys = new List<List<string>>(keys.Values);
 
             foreach (List<string> l in allKeys) {
                 if (l.Contains(SerializeObject(key))) {
                     l.Remove(SerializeObject(key));
                 }
+                l.Remove(SerializeObject(key) + GetTypeAndAssemblyString(key.GetType()));
             }
 
             PlayerPrefs.DeleteKey(_prefix + SerializeObject(key));
@@ -415,6 +427,10 @@ namespace BrataRen.Framework.Services.Database
         }
 
         public void DeleteAll() {
+            foreach (object key in GetKeys()) {
+                PlayerPrefs.DeleteKey(_prefix + SerializeObject(key));
+            }
+
             keys.Clear();
 
             keys[typeof(int)] = new List<string>();
@@ -424,8 +440,8 @@ namespace BrataRen.Framework.Services.Database
             keys[typeof(bool)] = new List<string>();
 
             _typeLookupTable = new Dictionary<string, Type>();
-            // Removes every PlayerPrefs entry, including entries under other prefixes.
-            PlayerPrefs.DeleteAll();
+            // Only this store's values and key index go, so stores under other prefixes keep theirs.
+            WriteKeys();
         }
         #endregion
 
