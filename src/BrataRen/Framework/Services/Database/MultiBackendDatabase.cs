@@ -126,6 +126,13 @@ namespace BrataRen.Framework.Services.Database
             return null;
         }
 
+        // A key is kept under one type only, so storing it under a new type drops the old entry.
+        private void RemoveLocal(object key) {
+            foreach (Dictionary<object, object> values in _localDB.Values) {
+                values.Remove(key);
+            }
+        }
+
         #region IProvider Methods
         public void Awake() {
             SyncDatabases();
@@ -142,8 +149,7 @@ namespace BrataRen.Framework.Services.Database
 
         #region IWDataStore Methods
         public void SetFloat(object key, float valueToSet, bool flush = false) {
-            // Setting a key under one type does not remove it from the others, so a stale entry
-            // under another type can still be found.
+            RemoveLocal(key);
             _localDB[typeof(float)][key] = valueToSet;
 
             foreach (IDataStore db in _backEnds) {
@@ -153,6 +159,7 @@ namespace BrataRen.Framework.Services.Database
             this.FireListeners(key, valueToSet);
         }
         public void SetLong(object key, long valueToSet, bool flush = false) {
+            RemoveLocal(key);
             _localDB[typeof(long)][key] = valueToSet;
 
             foreach (IDataStore db in _backEnds) {
@@ -163,6 +170,7 @@ namespace BrataRen.Framework.Services.Database
         }
 
         public void SetInt(object key, int valueToSet, bool flush = false) {
+            RemoveLocal(key);
             _localDB[typeof(int)][key] = valueToSet;
 
             foreach (IDataStore db in _backEnds) {
@@ -173,6 +181,7 @@ namespace BrataRen.Framework.Services.Database
         }
 
         public void SetString(object key, string valueToSet, bool flush = false) {
+            RemoveLocal(key);
             _localDB[typeof(string)][key] = valueToSet;
 
             foreach (IDataStore db in _backEnds) {
@@ -183,6 +192,7 @@ namespace BrataRen.Framework.Services.Database
         }
 
         public void SetBool(object key, bool valueToSet, bool flush = false) {
+            RemoveLocal(key);
             _localDB[typeof(bool)][key] = valueToSet;
 
             foreach (IDataStore db in _backEnds) {
@@ -197,8 +207,9 @@ namespace BrataRen.Framework.Services.Database
         #region IDataStore Methods
         public void Remove(object key) {
             Type typeToCheck = GetTypeForKey(key);
-            if (typeToCheck != null) {
+            while (typeToCheck != null) {
                 _localDB[typeToCheck].Remove(key);
+                typeToCheck = GetTypeForKey(key);
             }
 
             foreach (IDataStore db in _backEnds) {
@@ -250,6 +261,7 @@ namespace BrataRen.Framework.Services.Database
                 Type valueType = value.GetType();
 
                 CheckType(valueType);
+                RemoveLocal(key);
 
                 _localDB[valueType][key] = value;
 
