@@ -74,6 +74,7 @@ public class Player : MonoBehaviour {
 
 	void OnDestroy() {
 		InputController.OnHoldEnd -= this.OnHoldEnd;
+		InputController.OnHoldStart -= this.OnHoldStart;
 	}
 
 	public bool hasBall() {

@@ -86,6 +86,15 @@ public class GameTests : IDisposable {
     }
 
     [Fact]
+    public void ThePlayerOfAnUnloadedSceneNoLongerHearsHolds() {
+        Player first = Player.currentPlayer;
+        UIManager._instance.ShowMainMenu();
+        Run("wait 0.02", "play", "press");
+        Assert.True(Player.currentPlayer.isTapped);
+        Assert.False(first.isTapped);
+    }
+
+    [Fact]
     public void ReleasedBallRollsOnUncatchableUntilItStops() {
         Run("play", "wait 4", "press", "drag 60");
         Player.currentPlayer.releaseBall();
