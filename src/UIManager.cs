@@ -23,6 +23,7 @@ public class UIManager : MonoBehaviour {
     private int gameIndex;
     private float gameDuration; 
     private bool ballWasOut;
+    private bool gameOverCalled;
 
     /// <summary>
     /// Input stays off until OnPlay enables it, so the player cannot act from the main menu.
@@ -112,14 +113,15 @@ public class UIManager : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Ignored once the game has ended. When the ball did not go out, time slows to 0.4 and the
-	/// panel follows after a one-unit LeanTween delay. When it did go out, the panel appears
-	/// immediately.
+	/// Ignored after the first call, so a second one during the slow motion is dropped. When the
+	/// ball did not go out, time slows to 0.4 and the panel follows after a one-unit LeanTween
+	/// delay. When it did go out, the panel appears immediately.
 	/// </summary>
 	public void OnGameOver (bool ballWasOut){
-        if (didGameEnd) {
+        if (didGameEnd || gameOverCalled) {
             return;
         }
+        gameOverCalled = true;
 
         this.ballWasOut = ballWasOut;
         if (!ballWasOut) {
