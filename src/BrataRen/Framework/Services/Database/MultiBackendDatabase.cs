@@ -126,7 +126,7 @@ namespace BrataRen.Framework.Services.Database
             return null;
         }
 
-        // A key is kept under one type only, so storing it under a new type drops the old entry.
+        // Drops the key from every type; a key stored under a new type leaves no old entry behind.
         private void RemoveLocal(object key) {
             foreach (Dictionary<object, object> values in _localDB.Values) {
                 values.Remove(key);
@@ -206,11 +206,7 @@ namespace BrataRen.Framework.Services.Database
 
         #region IDataStore Methods
         public void Remove(object key) {
-            Type typeToCheck = GetTypeForKey(key);
-            while (typeToCheck != null) {
-                _localDB[typeToCheck].Remove(key);
-                typeToCheck = GetTypeForKey(key);
-            }
+            RemoveLocal(key);
 
             foreach (IDataStore db in _backEnds) {
                 db.Remove(key);
