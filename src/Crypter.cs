@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Security.Cryptography;
-using C = System.Convert;
 
 /// <summary>
 /// AES in CBC mode with ISO10126 padding; the key is given as hex text and the IV as raw bytes.
@@ -27,7 +26,7 @@ public class Crypter
             var ce = _aes.CreateEncryptor();
             var bytes = Encoding.UTF8.GetBytes(i_value);
             var encrypted = ce.TransformFinalBlock(bytes, 0, bytes.Length);
-            ret = C.ToBase64String(encrypted);
+            ret = Convert.ToBase64String(encrypted);
         }
         return ret;
     }
@@ -38,7 +37,7 @@ public class Crypter
         if (i_value != null && i_value.Trim() != string.Empty)
         {
             var cd = _aes.CreateDecryptor();
-            var bytes = C.FromBase64CharArray(i_value.ToCharArray(), 0, i_value.Length);
+            var bytes = Convert.FromBase64CharArray(i_value.ToCharArray(), 0, i_value.Length);
             var decrypted = cd.TransformFinalBlock(bytes, 0, bytes.Length);
             ret = Encoding.UTF8.GetString(decrypted);
         }
@@ -61,7 +60,7 @@ public class Crypter
 
         for (int i = 0; i < characters.Length; i+=2)
         {
-            bytes[i / 2] = (byte) C.ToInt32(C.ToString(characters[i]) + characters[i+1], 16);
+            bytes[i / 2] = (byte) Convert.ToInt32(Convert.ToString(characters[i]) + characters[i+1], 16);
         }
         return bytes;
     }
