@@ -136,15 +136,14 @@ namespace BrataRen.Framework.Services.Database
                 }
 
                 StringBuilder builder = new StringBuilder();
-                string delimeter = DELIMETER;
 
                 foreach (string key in keys[t]) {
-                    builder.Append(key + delimeter);
+                    builder.Append(key + DELIMETER);
                 }
 
                 // Example: keys "a" and "b" build "a||b||"; cutting the last two characters gives
                 // "a||b".
-                builder.Remove(builder.Length - delimeter.Length, delimeter.Length); // Remove trailing delimeter
+                builder.Remove(builder.Length - DELIMETER.Length, DELIMETER.Length); // Remove trailing delimeter
 
                 if (KEYSTORAGE_KEYS.ContainsKey(t)) {
                     PlayerPrefs.SetString(_prefix + KEYSTORAGE_KEYS[t], builder.ToString());
@@ -406,8 +405,7 @@ namespace BrataRen.Framework.Services.Database
             for (int i = 0; i < finalKeys.Length; ++i) {
                 // An encoded key that cannot be rebuilt becomes null in the returned array.
                 if (storageKeys[i].Contains(TYPE_DELIMETER)) {
-                    object rebuiltObject = RebuildObject(storageKeys[i]);
-                    finalKeys[i] = rebuiltObject;
+                    finalKeys[i] = RebuildObject(storageKeys[i]);
                 }
                 else {
                     finalKeys[i] = storageKeys[i];
@@ -494,8 +492,7 @@ namespace BrataRen.Framework.Services.Database
                                 return defaultValue;
                             }
 
-                            object rebuiltObj = DeserializeObject(storedData);
-                            return rebuiltObj;
+                            return DeserializeObject(storedData);
                         }
 
                         return storedData;
