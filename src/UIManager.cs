@@ -118,7 +118,7 @@ public class UIManager : MonoBehaviour {
 	/// delay. When it did go out, the panel appears immediately.
 	/// </summary>
 	public void OnGameOver (bool ballWasOut){
-        if (didGameEnd || gameOverCalled) {
+        if (gameOverCalled) {
             return;
         }
         gameOverCalled = true;
