@@ -425,8 +425,9 @@ namespace BrataRen.Framework.Services.Database
         }
 
         public void DeleteAll() {
-            foreach (object key in GetKeys()) {
-                PlayerPrefs.DeleteKey(_prefix + SerializeObject(key));
+            // The lookup table holds the plain form of every key, so no encoded key is rebuilt.
+            foreach (string key in _typeLookupTable.Keys) {
+                PlayerPrefs.DeleteKey(_prefix + key);
             }
 
             keys.Clear();
